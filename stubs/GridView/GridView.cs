@@ -74,12 +74,19 @@ namespace Telerik.Windows.Controls.GridView
     public class GridViewDataControl : ItemsControl
     {
         /// <summary>The top grid scrolls; nested grids take ItemsControl's own template and grow with their rows.</summary>
-        public GridViewDataControl()
+        static readonly ControlTemplate Scrolling = ScrollingTemplate();
+
+        static ControlTemplate ScrollingTemplate()
         {
             FrameworkElementFactory scrollViewer = new FrameworkElementFactory(typeof(ScrollViewer));
             scrollViewer.SetValue(ScrollViewer.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
             scrollViewer.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
-            Template = new ControlTemplate(typeof(ItemsControl)) { VisualTree = scrollViewer };
+            return new ControlTemplate(typeof(ItemsControl)) { VisualTree = scrollViewer };
+        }
+
+        public GridViewDataControl()
+        {
+            Template = Scrolling;
         }
 
         public Collection<GridViewTableDefinition> ChildTableDefinitions { get; private set; } = new Collection<GridViewTableDefinition>();
